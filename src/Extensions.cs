@@ -105,7 +105,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
                 var HostTerminalPoints = PluginContext.Operations.GetHostTerminalPointsOfSale();
                 foreach (var pos in HostTerminalPoints)
                 {
-                    var merchants = Settings.Default.merchants;
+                    var merchants = Settings.Default.Merchants;
                     foreach (var item in merchants)
                     {
                         var name = item.Split('|')[0];
@@ -130,14 +130,14 @@ namespace Resto.Front.Api.PrivatBankPlugin
         }
 
         /// <summary>
-        /// When use_merchants is off, every point gets default_merchant. Otherwise a point missing
+        /// When UseMerchants is off, every point gets DefaultMerchant. Otherwise a point missing
         /// from the map, or a map not yet filled, gives 0.
         /// </summary>
         public static int GetMerchant(this IPointOfSale pos)
         {
-            if (!Settings.Default.use_merchants)
+            if (!Settings.Default.UseMerchants)
             {
-                return Settings.Default.default_merchant;
+                return int.Parse(Settings.Default.DefaultMerchant);
             }
             PluginContext.Log.InfoFormat("Conception {0} code {1} pos {2}", pos.Conception?.Name, pos.Conception?.Code, pos.Id);
             var merchant = 0;

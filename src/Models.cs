@@ -62,6 +62,19 @@ namespace Resto.Front.Api.PrivatBankPlugin
         public string CustomValue { get; set; }
     }
 
+    [XmlRoot(ElementName = "div")]
+    public class Div
+    {
+        [XmlAttribute(AttributeName = "id")]
+        public string Id { get; set; }
+
+        [XmlText]
+        public string Text { get; set; }
+
+        [XmlElement(ElementName = "div")]
+        public List<Div> Divs { get; set; }
+    }
+
     public class RequestParams
     {
         public string amount { get; set; }
@@ -83,7 +96,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
     {
         public string method { get; set; }
         public int step { get; set; }
-        public ResponseParams @params { get; set; }
+        public Models.ResponseParams @params { get; set; }
         public bool error { get; set; }
         public string errorDescription { get; set; }
     }

@@ -109,7 +109,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
                 // Success needs both error false and responseCode "0000". If @params is null, this
                 // line throws NullReferenceException, which the generic catch turns into a payment
                 // failure.
-                if (response.error || response.@params.responseCode != "0000")
+                if (response.error || response.@params.ResponseCode != "0000")
                 {
                     PluginContext.Log.DebugError("response.error || response.@params.responseCode != 0000");
                     throw new PaymentActionFailedException(Res.Resource.PaymentError, false);
@@ -117,13 +117,13 @@ namespace Resto.Front.Api.PrivatBankPlugin
 
                 // Everything is ok. Save data for further use.
                 context.SetRollbackData(response);
-                if (response.@params != null && response.@params.receipt != null)
+                if (response.@params != null && response.@params.Receipt != null)
                 {
                     // Remove before Add, because Dictionary-style Add throws on a duplicate key. A
                     // second payment on the same order replaces the stored slip instead of
                     // failing.
                     PrivatBankPlugin.Receipt.Remove(order.Id);
-                    PrivatBankPlugin.Receipt.Add(order.Id, response.@params.receipt.GetDoc());
+                    PrivatBankPlugin.Receipt.Add(order.Id, response.@params.Receipt.GetDoc());
                     // This must follow the Add above, since SaveCardPaymentAdditionalData reads
                     // Receipt[order.Id] and would fail if the slip were not stored yet.
                     PluginPrivatHelpers.SaveCardPaymentAdditionalData(order.Id, context, response);
@@ -165,7 +165,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     {
                         amount = sum.ToString("F"),
                         discount = "",
-                        rrn = rollbackData.@params.rrn
+                        rrn = rollbackData.@params.Rrn
                     }
                 };
 
@@ -203,12 +203,12 @@ namespace Resto.Front.Api.PrivatBankPlugin
                 }
 
                 // Everything is ok. Save data for further use.
-                if (response.@params != null && response.@params.receipt != null)
+                if (response.@params != null && response.@params.Receipt != null)
                 {
                     // orderId.Value throws when orderId is null. This branch runs only when the
                     // answer carries a receipt.
                     PrivatBankPlugin.Receipt.Remove(orderId.Value);
-                    PrivatBankPlugin.Receipt.Add(orderId.Value, response.@params.receipt.GetDoc());
+                    PrivatBankPlugin.Receipt.Add(orderId.Value, response.@params.Receipt.GetDoc());
                     PluginPrivatHelpers.SaveCardPaymentAdditionalData(orderId.Value, context, response);
                 }
             }
@@ -293,14 +293,14 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     throw new PaymentActionFailedException(response.errorDescription ?? Res.Resource.ErrorWhenReturningTheOrder, false);
                 }
                 // Print result.                
-                if (response.@params != null && response.@params.receipt != null)
+                if (response.@params != null && response.@params.Receipt != null)
                 {
                     PluginContext.Log.DebugInfo("Print start");
                     // With no order to attach it to, the slip is printed at once instead of being
                     // stored in Receipt.
                     printer.Print(new ReceiptSlip()
                     {
-                        Doc = response.@params.receipt.GetDoc()
+                        Doc = response.@params.Receipt.GetDoc()
                     });
                     PluginContext.Log.DebugInfo("Print finished");
                 }

@@ -23,7 +23,7 @@ namespace Resto.Front.Api.PrivatBankPlugin.Helpers
             // Receipt[orderId] must already hold this order's slip, or the indexer throws. Both
             // callers add the slip just before calling this.
             var receipt = JsonConvert.SerializeObject(PrivatBankPlugin.Receipt[orderId]);
-            var customData = JsonConvert.SerializeObject(new CardPaymentItemAdditionalData(response.@params.pan, receipt));
+            var customData = JsonConvert.SerializeObject(new CardPaymentItemAdditionalData(response.@params.Pan, receipt));
             // The card PAN and the serialized slip are saved together on the payment item. A null
             // context saves nothing.
             context?.SetCustomData(customData);
