@@ -9,6 +9,8 @@ using Resto.Front.Api.Data.Payments;
 using Resto.Front.Api.Host;
 using Resto.Front.Api.PrivatBankPlugin;
 
+const string Usage = "commands: pay SUM [POINT], return SUM, cancel SUM, refund SUM";
+
 var operations = new OperationService(args.Length > 0 ? args : new[] { "Front" });
 PluginContext.Log = new TextLog(new StreamWriter(Path.Combine(AppContext.BaseDirectory, "front.log"), true));
 PluginContext.Operations = operations;
@@ -36,7 +38,7 @@ using (new PrivatBankPlugin())
         {
             if (words.Length < 2 || !decimal.TryParse(words[1].Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out var sum))
             {
-                throw new ArgumentException("commands: pay SUM [POINT], return SUM, cancel SUM, refund SUM");
+                throw new ArgumentException(Usage);
             }
             switch (words[0])
             {
@@ -65,7 +67,7 @@ using (new PrivatBankPlugin())
                     processor.ReturnPaymentWithoutOrder(sum, null, Guid.Empty, points[0], cashier, printer, keyboard);
                     break;
                 default:
-                    throw new ArgumentException("commands: pay SUM [POINT], return SUM, cancel SUM, refund SUM");
+                    throw new ArgumentException(Usage);
             }
         }
         catch (Exception ex)

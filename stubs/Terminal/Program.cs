@@ -99,8 +99,8 @@ public class CardTerminal
                     return Reply(method, false, null, new { amount, responseCode = "0013" });
                 case "Purchase":
                     var newRrn = NewRrn();
-                    var card = "4111****" + newRrn.Substring(8);
-                    return Approve(method, "Оплата", newRrn, purchases[newRrn] = new Purchase(merchant ?? "", card, sum), sum);
+                    var bought = purchases[newRrn] = new Purchase(merchant ?? "", "4111****" + newRrn.Substring(8), sum);
+                    return Approve(method, "Оплата", newRrn, bought, sum);
                 case "ServiceRefund":
                     if (rrn == null || !purchases.TryGetValue(rrn, out var purchase))
                         return Reply(method, true, $"Transaction with RRN {rrn} not found", null);
