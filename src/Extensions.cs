@@ -54,12 +54,13 @@ namespace Resto.Front.Api.PrivatBankPlugin
                             break;
                         case "masked_pan":
                             // Splits text such as "VISA4111****1111" at its first digit into the
-                            // card scheme "VISA" and the masked number. With no digit,
-                            // IndexOf('\0') gives -1 and Substring throws.
-                            var firstDigit = div.Text.FirstOrDefault(char.IsDigit);
-                            var n = div.Text.IndexOf(firstDigit);
-                            var paymentSystem = div.Text.Substring(0, n);
-                            var epz = div.Text.Substring(n);
+                            // card scheme "VISA" and the masked number. With no digit, the whole
+                            // text is the card scheme.
+                            var text = div.Text ?? string.Empty;
+                            var firstDigit = text.FirstOrDefault(char.IsDigit);
+                            var n = char.IsDigit(firstDigit) ? text.IndexOf(firstDigit) : text.Length;
+                            var paymentSystem = text.Substring(0, n);
+                            var epz = text.Substring(n);
 
                             doc.Add(new XElement("left", "ПЛАТІЖНА СИСТЕМА: ", paymentSystem));
                             doc.Add(new XElement("left", "ЕПЗ: ", epz));
@@ -109,15 +110,16 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     foreach (var item in merchants)
                     {
                         var name = item.Split('|')[0];
-                        // An entry without '|' or with a non-numeric merchant throws. The catch
-                        // below then leaves the map only partly filled.
-                        var merchant = int.Parse(item.Split('|')[1]);
+                        // An entry without '|' or with a non-numeric merchant is skipped.
+                        if (!int.TryParse(item.Split('|').ElementAtOrDefault(1), out var merchant))
+                        {
+                            continue;
+                        }
 
-                        if (pos.Name.Trim() == name.Trim())
+                        // Of two entries with the same name, the first one counts.
+                        if (pos.Name.Trim() == name.Trim() && !Merchants.ContainsKey(pos.Id))
                         {
                             PluginContext.Log.InfoFormat("pos {0} merchant {1}", name, merchant);
-                            // Two entries with the same name make Add throw for a duplicate key,
-                            // which also stops filling.
                             Merchants.Add(pos.Id, merchant);
                         }
                     }

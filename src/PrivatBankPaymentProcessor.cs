@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Newtonsoft.Json;
 using Resto.Front.Api.Data.Cheques;
 using Resto.Front.Api.Data.Orders;
@@ -42,7 +43,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
 			Data.Security.IUser cashier, IReceiptPrinter printer, UI.IViewManager viewManager, IPaymentDataContext context)
 		{
 			// An emergency cancel runs the same terminal refund as a normal return, so it needs
-			// the same rollback data and a non-null orderId.
+			// the same rollback data.
 			ReturnPayment(sum, orderId, paymentTypeId, transactionId, pointOfSale, cashier, printer, viewManager, context);
 		}
 
@@ -72,7 +73,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     step = 0,
                     @params = new RequestParams
                     {
-                        amount = sum.ToString("F"),
+                        amount = sum.ToString("F", CultureInfo.InvariantCulture),
                         discount = "",
                         merchantId = pointOfSale.GetMerchant().ToString()
                     }
@@ -163,7 +164,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     step = 0,
                     @params = new RequestParams
                     {
-                        amount = sum.ToString("F"),
+                        amount = sum.ToString("F", CultureInfo.InvariantCulture),
                         discount = "",
                         rrn = rollbackData.@params.Rrn
                     }
@@ -202,11 +203,13 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     throw new PaymentActionFailedException(response.errorDescription ?? Res.Resource.ErrorWhenReturningTheOrder, false);
                 }
 
-                // Everything is ok. Save data for further use.
-                if (response.@params != null && response.@params.Receipt != null)
+                // Everything is ok. Save data for further use; with no order, print the slip at once.
+                if (orderId == null && response.@params?.Receipt != null)
                 {
-                    // orderId.Value throws when orderId is null. This branch runs only when the
-                    // answer carries a receipt.
+                    printer.Print(new ReceiptSlip() { Doc = response.@params.Receipt.GetDoc() });
+                }
+                else if (response.@params != null && response.@params.Receipt != null)
+                {
                     PrivatBankPlugin.Receipt.Remove(orderId.Value);
                     PrivatBankPlugin.Receipt.Add(orderId.Value, response.@params.Receipt.GetDoc());
                     PluginPrivatHelpers.SaveCardPaymentAdditionalData(orderId.Value, context, response);
@@ -258,7 +261,7 @@ namespace Resto.Front.Api.PrivatBankPlugin
                     step = 0,
                     @params = new RequestParams
                     {
-                        amount = sum.ToString("F"),
+                        amount = sum.ToString("F", CultureInfo.InvariantCulture),
                         discount = "",
                         rrn = rrn
                     }

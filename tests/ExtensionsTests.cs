@@ -23,6 +23,16 @@ public class ExtensionsTests
         }, lines);
     }
 
+    [Theory]
+    [InlineData("<div><div>AQ01</div><div id=\"masked_pan\">VISA</div></div>", "VISA")]
+    [InlineData("<div><div>AQ01</div><div id=\"masked_pan\"></div></div>", "")]
+    public void GetDocTakesAMaskedPanWithNoDigitAsTheCardScheme(string markup, string scheme)
+    {
+        Front.SetContext();
+        var lines = markup.GetDoc().Elements("left").Select(e => e.Value);
+        Assert.Equal(new[] { "Ідентифікатор Еквайра: AQ01", "ПЛАТІЖНА СИСТЕМА: " + scheme, "ЕПЗ: " }, lines);
+    }
+
     [Fact]
     public void GetMerchantIsTheDefaultOrThePointsOwn()
     {

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
 using Resto.Front.Api;
@@ -36,9 +37,20 @@ public sealed class TerminalFixture : IDisposable
     }
 }
 
-public class TerminalTests(TerminalFixture fixture) : IClassFixture<TerminalFixture>
+public class TerminalTests : IClassFixture<TerminalFixture>, IDisposable
 {
+    private readonly TerminalFixture fixture;
     private readonly StringWriter printed = new();
+    private readonly CultureInfo culture = CultureInfo.CurrentCulture;
+
+    /// <summary>The front runs where a comma separates decimals; the terminal still takes sums with a dot.</summary>
+    public TerminalTests(TerminalFixture fixture)
+    {
+        this.fixture = fixture;
+        CultureInfo.CurrentCulture = new CultureInfo("uk-UA");
+    }
+
+    public void Dispose() => CultureInfo.CurrentCulture = culture;
     private IPaymentProcessor Processor => fixture.Operations.PaymentSystems[0];
 
     private PaymentDataContext Pay(decimal sum)
@@ -49,11 +61,11 @@ public class TerminalTests(TerminalFixture fixture) : IClassFixture<TerminalFixt
         return context;
     }
 
-    private void Return(decimal sum, PaymentDataContext context, bool emergency = false)
+    private void Return(decimal sum, PaymentDataContext context, bool emergency = false, Guid? orderId = null)
     {
         var pos = fixture.Operations.GetHostTerminalPointsOfSale().First();
         if (emergency)
-            Processor.EmergencyCancelPayment(sum, Guid.NewGuid(), Guid.Empty, Guid.NewGuid(), pos, new User("Cashier"), new ReceiptPrinter(printed), new ViewManager(TextReader.Null), context);
+            Processor.EmergencyCancelPayment(sum, orderId, Guid.Empty, Guid.NewGuid(), pos, new User("Cashier"), new ReceiptPrinter(printed), new ViewManager(TextReader.Null), context);
         else
             Processor.ReturnPayment(sum, Guid.NewGuid(), Guid.Empty, Guid.NewGuid(), pos, new User("Cashier"), new ReceiptPrinter(printed), new ViewManager(TextReader.Null), context);
     }
@@ -95,8 +107,12 @@ public class TerminalTests(TerminalFixture fixture) : IClassFixture<TerminalFixt
         Assert.Contains("Вид операції: Повернення", Card(context).Receipt);
         Assert.Contains("Сума: 15.00 UAH", Card(context).Receipt);
 
-        Return(25m, context, emergency: true);
-        Assert.Contains("Сума: 25.00 UAH", Card(context).Receipt);
+        Return(20m, context, emergency: true, Guid.NewGuid());
+        Assert.Contains("Сума: 20.00 UAH", Card(context).Receipt);
+
+        // With no order the slip is printed.
+        Return(5m, context, emergency: true);
+        Assert.Contains("Сума: 5.00 UAH", printed.ToString());
     }
 
     [Fact]

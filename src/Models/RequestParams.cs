@@ -1,3 +1,4 @@
+using System.Globalization;
 using Newtonsoft.Json;
 
 namespace Resto.Front.Api.PrivatBankPlugin.Models
@@ -38,9 +39,9 @@ namespace Resto.Front.Api.PrivatBankPlugin.Models
 
             if (amount != null)
             {
-                // "F" writes two decimals using the current culture, so 12.5m becomes "12.50", or
-                // "12,50" on a machine whose culture uses a comma separator.
-                amountValue = amount.Value.ToString("F");
+                // "F" writes two decimals with a dot whatever the machine's culture, so 12.5m
+                // becomes "12.50".
+                amountValue = amount.Value.ToString("F", CultureInfo.InvariantCulture);
             }
 
             return new RequestParams(amountValue, discount, merchantId, rrn);

@@ -90,7 +90,7 @@ public class CardTerminal
         var merchant = fields?["merchantId"]?.ToString();
         var rrn = fields?["rrn"]?.ToString();
         Console.WriteLine($"{method ?? "?"}: amount={amount} merchantId={merchant} rrn={rrn}");
-        var validSum = decimal.TryParse(amount?.Replace(',', '.'), NumberStyles.Number, CultureInfo.InvariantCulture, out var sum) && sum > 0;
+        var validSum = decimal.TryParse(amount, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out var sum) && sum > 0;
         lock (sync)
         {
             switch (method)
