@@ -103,8 +103,8 @@ namespace Resto.Front.Api.PrivatBankPlugin
             try
             {
                 Merchants = new Dictionary<Guid, int>();
-                var HostTerminalPoints = PluginContext.Operations.GetHostTerminalPointsOfSale();
-                foreach (var pos in HostTerminalPoints)
+                var hostTerminalPoints = PluginContext.Operations.GetHostTerminalPointsOfSale();
+                foreach (var pos in hostTerminalPoints)
                 {
                     var merchants = Settings.Default.Merchants;
                     foreach (var item in merchants)

@@ -35,20 +35,20 @@ namespace Resto.Front.Api.PrivatBankPlugin.Helpers
         {
             // The keyboard is capped at 12 characters, and the length check below rejects anything
             // shorter, so only exactly 12 characters pass.
-            var rrnLenght = 12;
-            rrn = viewManager.ShowKeyboard(Resource.EnterRRNMakeRefund, "", true, rrnLenght);
+            var rrnLength = 12;
+            rrn = viewManager.ShowKeyboard(Resource.EnterRRNMakeRefund, "", true, rrnLength);
             if (string.IsNullOrEmpty(rrn))
             {
                 PluginContext.Log.Info($"Return canceled by user {cashier.Name}");
                 return false;
             }
 
-            if (rrn.ToString().Length != rrnLenght)
+            if (rrn.Length != rrnLength)
             {
                 // The error stays on screen for one minute. The caller returns without calling the
                 // terminal.
-                PluginContext.Operations.AddErrorMessage(string.Format(Resource.RRNMustConsist, rrnLenght), "Privat bank", TimeSpan.FromMinutes(1));
-                PluginContext.Log.DebugError($"RRN must consist of {rrnLenght} numbers");
+                PluginContext.Operations.AddErrorMessage(string.Format(Resource.RRNMustConsist, rrnLength), "Privat bank", TimeSpan.FromMinutes(1));
+                PluginContext.Log.DebugError($"RRN must consist of {rrnLength} numbers");
                 return false;
             }
 
