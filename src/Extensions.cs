@@ -37,8 +37,6 @@ namespace Resto.Front.Api.PrivatBankPlugin
                 // The first child div always becomes the acquirer identifier line, so the loop
                 // skips it.
                 doc.Add(new XElement("left", $"Ідентифікатор Еквайра: {root.Divs?.FirstOrDefault()?.Text}"));
-                // Throws if the root has no child divs, because Divs is not null-checked here as
-                // it is on the line above.
                 foreach (var div in root.Divs.Skip(1))
                 {
                     switch (div.Id)
